@@ -131,7 +131,7 @@ namespace RenviRel.Props
 				return;
 			}
 
-			if (carHudPart.AccelerationInput == CarHudPart.AccelerationMode.Buttons)
+			if (carHudPart.AccelerationInput == CarHudPart.AccelerationMode.Pedals)
 			{
 				if (carHudPart.buttonForward.IsDown)
 				{
@@ -182,7 +182,7 @@ namespace RenviRel.Props
 				}
 			}
 
-			if (carHudPart.SteeringInput == CarHudPart.SteeringMode.SteeringWheel)
+			if (carHudPart.SteeringInput == CarHudPart.SteeringMode.Wheel)
 			{	
 				SteerInput = carHudPart.steeringWheel.SteeringAngle;
 			}

@@ -17,6 +17,7 @@ namespace RenviRel.Gui.Menus {
 		void Awake () {
 			this.buttonPlay.OnClicked += this.OnPlayClicked;
 			this.buttonMoreGames.OnClicked += this.OnMoreGamesClicked;
+			this.buttonToggleSound.OnClicked += this.OnToggleSoundClicked;
 		}
 
         void Update() {
@@ -43,6 +44,13 @@ namespace RenviRel.Gui.Menus {
 		private void OnPlayClicked (GuiComponent sender) {
 			Debug.Log ("play -> " + GameScene);
 			AwesomeCore.Instance.LoadLevel (GameScene);
+		}
+
+		private void OnToggleSoundClicked (GuiComponent sender) {
+			AudioManager audio = AudioManager.Instance;
+
+			audio.SoundEnabled = !audio.SoundEnabled;
+			audio.Volume = audio.SoundEnabled ? 1 : 0;
 		}
 
 		private void OnMoreGamesClicked (GuiComponent sender) {

@@ -9,12 +9,13 @@ using RenviRel.Gui.Hud.Parts;
 using RenviRel.Gui.Menus;
 using RenviRel.Management;
 using RenviRel.Props;
-using RenviRel.Util;
 using RenviRel.World;
 using UnityEngine;
 
 namespace RenviRel.Management.GameModes.FireFighting
 {
+	using Camera = UnityEngine.Camera;
+
 	/// <summary>
 	/// Timed mode: after a three second countdown the player has 120 seconds, and each building
 	/// whose fires are all put out adds completionTimeBonus seconds.

@@ -5,6 +5,8 @@ using UnityEngine;
 
 namespace RenviRel.Management.GameModes.FireFighting
 {
+	using Camera = UnityEngine.Camera;
+
 	public class HoseController : MonoBehaviour
 	{
 		public delegate void FiresExtinguishedHandler(HoseController hoseController);

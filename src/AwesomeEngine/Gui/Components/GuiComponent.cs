@@ -1,0 +1,8 @@
+using UnityEngine;
+
+namespace AwesomeEngine.Gui.Components
+{
+	public class GuiComponent : MonoBehaviour
+	{
+	}
+}

@@ -1,0 +1,8 @@
+using UnityEngine;
+
+namespace AwesomeEngine.Gui.Hud.Parts
+{
+	public class HudPart : MonoBehaviour
+	{
+	}
+}

@@ -1,0 +1,9 @@
+namespace Phoenix.Ads.AdProviders
+{
+	public enum InitializationResultType
+	{
+		Successful,
+		Failed,
+		SuccessfulWithErrors
+	}
+}

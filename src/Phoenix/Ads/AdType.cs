@@ -1,0 +1,7 @@
+namespace Phoenix.Ads
+{
+	public enum AdType
+	{
+		Interstitial
+	}
+}

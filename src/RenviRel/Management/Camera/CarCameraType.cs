@@ -1,0 +1,8 @@
+namespace RenviRel.Management.Camera
+{
+	public enum CarCameraType
+	{
+		Backward,
+		Topdown
+	}
+}
