@@ -37,7 +37,10 @@ namespace Host
 	/// </summary>
 	public static class Scenes
 	{
-		public static readonly string SettingsFile = Path.Combine(AppContext.BaseDirectory, "Resources", "PhoenixSettings.xml");
+		/// <summary>
+		/// The offline Phoenix settings that Boot hands to PhoenixCore.
+		/// </summary>
+		public static string SettingsFile = Path.Combine(AppContext.BaseDirectory, "Resources", "PhoenixSettings.xml");
 
 		public static void Register()
 		{

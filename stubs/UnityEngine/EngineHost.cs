@@ -45,6 +45,8 @@ namespace UnityEngine
 		/// <summary>Destroys everything and forgets input, time, prefs and output: a fresh engine.</summary>
 		public static void Reset(int seed = 0)
 		{
+			foreach (GameObject go in objects) go.destroyed = true;
+			foreach (Component c in components) c.destroyed = true;
 			objects.Clear();
 			components.Clear();
 			coroutines.Clear();

@@ -22,7 +22,7 @@ public class FuseSDK : MonoBehaviour
 
 	private static FuseSDK instance;
 	private static Dictionary<string, string> gameConfiguration = new Dictionary<string, string>();
-	private static readonly HashSet<string> availableZones = new HashSet<string>();
+	private static HashSet<string> availableZones = new HashSet<string>();
 
 	private void Awake()
 	{
