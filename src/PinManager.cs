@@ -58,7 +58,6 @@ public class PinManager : MonoBehaviour
 			Pins[i].position = startPositions[i];
 			Pins[i].rotation = startRotations[i];
 		}
-		pinsDown = 0;
 	}
 
 	private bool IsDown(int i)

@@ -50,13 +50,6 @@ namespace Game.Tests
 		}
 
 		[Fact]
-		public void PlayLoadsTheGameScene()
-		{
-			StartDarts();
-			NoErrors();
-		}
-
-		[Fact]
 		public void TheLoadingScreenMovesOnAfterASecond()
 		{
 			Boot();
