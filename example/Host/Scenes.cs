@@ -1,12 +1,10 @@
 using System;
-using System.Collections.Generic;
 using System.IO;
 using System.Reflection;
 using AwesomeEngine.Audio;
 using AwesomeEngine.Core;
 using AwesomeEngine.Core.Managers;
 using AwesomeEngine.Gameplay.GameMode;
-using AwesomeEngine.Gui.Components;
 using AwesomeEngine.Gui.Hud;
 using AwesomeEngine.Gui.Hud.Components;
 using AwesomeEngine.Gui.Hud.Parts;
@@ -28,7 +26,6 @@ using RenviRel.Management.GameModes.FireFighting;
 using RenviRel.Props;
 using UnityEngine;
 using Button = AwesomeEngine.Gui.Components.Button;
-using Object = UnityEngine.Object;
 
 namespace Host
 {
@@ -88,7 +85,7 @@ namespace Host
 
 		private static void MainMenuScene()
 		{
-			Cam("Main Camera", null, true).gameObject.AddComponent<Animation>();
+			Cam("MainCamera", null, true).gameObject.AddComponent<Animation>();
 			var menu = Add<MainMenu>("MainMenu");
 			menu.cameraAnimation = new AnimationClip { name = "MenuCamera" };
 			menu.GameScene = "Darts";
@@ -271,7 +268,7 @@ namespace Host
 				main.buttonPause = Btn("Pause", main.transform);
 				Menus = Add<MenuManager>("Menu");
 				Modes = Add<GameModeManager>("GameMode");
-				MainCamera = Cam("Main Camera", null, true, 0, 3, -8);
+				MainCamera = Cam("MainCamera", null, true, 0, 3, -8);
 				MainCamera.gameObject.AddComponent<CarThirdPersonCamera>();
 			}
 		}

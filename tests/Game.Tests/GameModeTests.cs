@@ -150,7 +150,7 @@ namespace Game.Tests
 			Assert.Equal(Timer.TimeStamp.ToString(), Text("Hud/FireFightingHud/TimeLeft"));
 			Assert.Null(Find("FireFightingGame/Hose(Clone)"));
 			Assert.NotEqual(zone, mode.ExtinguishZone);
-			Assert.True(Get<Camera>("Main Camera").enabled);
+			Assert.True(Get<Camera>("MainCamera").enabled);
 
 			Run(140);
 			Assert.True(Active("Menu/Result"));

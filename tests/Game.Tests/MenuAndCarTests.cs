@@ -31,7 +31,7 @@ namespace Game.Tests
 		public void TheMainMenu()
 		{
 			Boot();
-			Assert.True(Get<Animation>("Main Camera").isPlaying);
+			Assert.True(Get<Animation>("MainCamera").isPlaying);
 			AudioManager audio = AudioManager.Instance;
 
 			Click("MainMenu/Sound");
@@ -213,7 +213,7 @@ namespace Game.Tests
 			Click("Hud/CarHud/ToggleCamera");
 			Run(0.05f);
 			Assert.Equal(CarCameraType.Topdown, CarManager.Instance.CarCameraType);
-			Assert.Equal(CarManager.Instance.Car.transform.position.y + 25, Find("Main Camera").transform.position.y, 3);
+			Assert.Equal(CarManager.Instance.Car.transform.position.y + 25, Find("MainCamera").transform.position.y, 3);
 		}
 
 		[Fact]
