@@ -11,13 +11,6 @@ namespace Game.Tests
 {
 	public class GameModeTests : GameTest
 	{
-		private static void StartDarts()
-		{
-			Boot();
-			Click("MainMenu/Play");
-			Run(0.2f);
-		}
-
 		private static void KnockDown(params int[] pins)
 		{
 			foreach (int pin in pins)

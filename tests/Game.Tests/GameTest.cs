@@ -75,6 +75,15 @@ namespace Game.Tests
 			Assert.Equal("MainMenu", Application.loadedLevelName);
 		}
 
+		/// <summary>Boots and presses Play on the main menu.</summary>
+		protected static void StartDarts()
+		{
+			Boot();
+			EngineHost.Click(Find("MainMenu/Play"));
+			Run(0.2f);
+			Assert.Equal("Darts", Application.loadedLevelName);
+		}
+
 		/// <summary>Boots with these settings in place of the shipped file.</summary>
 		protected void BootWith(string props)
 		{

@@ -11,14 +11,6 @@ namespace Game.Tests
 {
 	public class MenuAndCarTests : GameTest
 	{
-		private static void StartDarts()
-		{
-			Boot();
-			Click("MainMenu/Play");
-			Run(0.2f);
-			Assert.Equal("Darts", Application.loadedLevelName);
-		}
-
 		private static void Drag(string path, float dx, float dy)
 		{
 			EngineHost.SetMouse(400, 300);
