@@ -106,7 +106,7 @@ namespace Host
 
 		private static void Darts()
 		{
-			Car car = CarPrefab("DartsCar");
+			Car car = CarPrefab<Car>("DartsCar");
 			var dartsCar = car.gameObject.AddComponent<DartsCar>();
 			dartsCar._passenger = Obj("Passenger", car.transform, 0, 1, 0);
 			dartsCar._passenger.AddComponent<Rigidbody>();
@@ -172,18 +172,24 @@ namespace Host
 			}
 
 			var pins = Add<PinManager>("Pins");
+			pins.transform.position = new Vector3(0, 0, 95);
 			pins.Pins = new Transform[6];
 			pins.Points = new[] { 5, 3, 3, 2, 2, 2 };
 			for (int i = 0; i < pins.Pins.Length; i++)
 			{
-				pins.Pins[i] = Obj("Pin" + i, pins.transform, i - 2.5f, 0, 95).transform;
+				pins.Pins[i] = Obj("Pin" + i, pins.transform, i - 2.5f, 0, 0).transform;
 			}
 			Set(mode, "_targets", pins);
+
+			AiCar ai = CarPrefab<AiCar>("AiCar");
+			ai.transform.position = new Vector3(6, 0, 0);
+			ai.Target = pins.transform;
+			ai.gameObject.SetActive(true);
 		}
 
 		private static void FireFighting()
 		{
-			Car truck = CarPrefab("FireTruck");
+			Car truck = CarPrefab<Car>("FireTruck");
 			var wheels = truck.gameObject.AddComponent<FireTruckWheelPatch>();
 			wheels.RearLeft = Obj("RearLeft", truck.transform, -1, 0.5f, -2).transform;
 			wheels.RearRight = Obj("RearRight", truck.transform, 1, 0.5f, -2).transform;
@@ -199,6 +205,7 @@ namespace Host
 			var hud = Add<FireFightingHudPart>("FireFightingHud", scene.Hud.transform);
 			hud.Pointer = Add<ObjectivePointer>("Pointer", hud.transform);
 			hud.textFiresExtinguished = Text("FiresExtinguished", hud.transform);
+			hud.textFiresExtinguished.text = "0";
 			hud.textTimeLeft = Text("TimeLeft", hud.transform);
 			hud.textTimeEarned = Text("TimeEarned", hud.transform);
 			hud.textHelpSpray = Text("HelpSpray", hud.transform);
@@ -321,7 +328,7 @@ namespace Host
 			return menu;
 		}
 
-		private static Car CarPrefab(string name)
+		private static T CarPrefab<T>(string name) where T : Car, new()
 		{
 			GameObject car = Obj(name);
 			car.AddComponent<Rigidbody>();
@@ -330,7 +337,7 @@ namespace Host
 			car.AddComponent<CarSettings>();
 			car.AddComponent<CarCameras>();
 			car.SetActive(false);
-			return car.AddComponent<Car>();
+			return car.AddComponent<T>();
 		}
 
 		private static Ad MakeAd(string name, string placement, Transform parent)

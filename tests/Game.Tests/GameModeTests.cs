@@ -82,10 +82,10 @@ namespace Game.Tests
 			Assert.Equal("Round 1: 0", Text("Gui/Totals/RoundScore(Clone)"));
 
 			Click("Menu/NextRound/Pause");
-			Assert.False(Active("Gui/Totals"));
+			Assert.False(Active("Gui/Totals") || Active("Menu/NextRound"));
 			Assert.True(Active("Menu/Pause"));
 			Click("Menu/Pause/Resume");
-			Assert.True(Active("Menu/NextRound"));
+			Assert.True(Active("Menu/NextRound") && Active("Gui/Totals"));
 
 			Click("Menu/NextRound/Next");
 			Run(0.2f);
@@ -128,6 +128,9 @@ namespace Game.Tests
 			var mode = (FireFightingGameMode)Manager<GameModeManager>.Instance.GameMode;
 			ExtinguishZone zone = mode.ExtinguishZone;
 
+			CarManager.Instance.Car.transform.position = zone.transform.position + new Vector3(40, 3, 0);
+			Run(0.05f);
+			Assert.Equal(-1, Find("Hud/FireFightingHud/Pointer").transform.forward.x, 3);
 			CarManager.Instance.Car.transform.position = zone.transform.position;
 			Run(0.1f);
 			Assert.NotNull(Find("FireFightingGame/Hose(Clone)"));

@@ -1,5 +1,6 @@
 using AwesomeEngine.Audio;
 using AwesomeEngine.Core;
+using AwesomeEngine.Tools.Timing;
 using RenviRel.Gui.Hud.Parts;
 using RenviRel.Management;
 using RenviRel.Management.Camera;
@@ -89,6 +90,7 @@ namespace Game.Tests
 			Assert.Equal(1, car.Gear);
 			Assert.InRange(car.GetSpeedKmh(), 25, 35);
 			Assert.Equal("1", Text("Hud/CarHud/Gear"));
+			Assert.Equal(Mathf.RoundToInt(car.GetSpeedMph()) + " mph", Text("Hud/CarHud/SpeedMph"));
 			EngineHost.HoldKey(KeyCode.LeftArrow);
 			Run(0.5f);
 			Assert.Equal(-1, car.SteerInput);
@@ -162,24 +164,25 @@ namespace Game.Tests
 		public void AnAiCarSteersTowardsItsTarget()
 		{
 			StartDarts();
-			var go = new GameObject("AiCar");
-			go.AddComponent<Rigidbody>();
-			go.AddComponent<CarControl>();
-			go.AddComponent<CarSound>();
-			go.AddComponent<CarSettings>();
-			go.AddComponent<CarCameras>();
-			var ai = go.AddComponent<AiCar>();
-			ai.Target = new GameObject("Target").transform;
-
-			ai.Target.position = new Vector3(2, 0, 10);
+			var ai = Get<AiCar>("AiCar");
 			Run(0.05f);
-			Assert.Equal(11.31f / 30f, ai.SteerInput, 2);
-			ai.Target.position = new Vector3(-20, 0, 1);
+			Assert.Equal(-3.614f / 30f, ai.SteerInput, 2);
+			Assert.Equal(0, ai.MotorInput);
+
+			EngineHost.HoldKey(KeyCode.UpArrow);
+			Run(3);
+			Assert.Equal(1, ai.MotorInput);
+			Assert.InRange(ai.transform.position.x, 0, 5);
+			Assert.InRange(ai.transform.position.z, 30, 95);
+			EngineHost.ReleaseKey(KeyCode.UpArrow);
+
+			ai.transform.position = new Vector3(100, 0, 95);
+			ai.transform.rotation = Quaternion.identity;
 			Run(0.05f);
 			Assert.Equal(-1, ai.SteerInput);
 
-			go.transform.rotation = Quaternion.Euler(0, 180, 0);
-			ai.Target.position = new Vector3(2, 0, -10);
+			ai.transform.position = new Vector3(-2, 0, 105);
+			ai.transform.rotation = Quaternion.Euler(0, 180, 0);
 			Run(0.05f);
 			Assert.True(ai.SteerInput < 0);
 		}
@@ -272,6 +275,16 @@ namespace Game.Tests
 			Click("Menu/GameOver/Resume");
 			Assert.Equal(1, Time.timeScale);
 			Assert.Equal(0, AudioManager.Instance.Volume);
+
+			AudioManager.Instance.SoundEnabled = true;
+			Run(117);
+			Assert.InRange(Timer.TimeStamp.Seconds, 1, 3);
+			Click("Hud/MainHud/Pause");
+			Click("Menu/GameOver/Restart");
+			Run(3.5f);
+			Assert.Equal(1, AudioManager.Instance.Volume);
+			Assert.False(Active("Menu/Result"));
+			Assert.InRange(Timer.TimeStamp.Seconds, 119, 120);
 
 			Click("Hud/MainHud/Pause");
 			Click("Menu/GameOver/Quit");

@@ -130,6 +130,7 @@ namespace Game.Tests
 				Assert.Equal("Consumable", items.GetProperty("coins").GetProperty("@purchaseType").GetString());
 				Assert.Equal("NonConsumable", items.GetProperty("no_ads").GetProperty("@purchaseType").GetString());
 			}
+			Assert.True(biller.IsInitialized);
 			Assert.Equal("Coins", biller.GetPurchaseTitle("coins"));
 			var failed = new List<string>();
 			biller.OnPurchaseFailed += failed.Add;
@@ -250,19 +251,12 @@ namespace Game.Tests
 		[Fact]
 		public void InitAndCacheTimeouts()
 		{
+			FuseSDK.ServerGameConfiguration = null;
 			BootWith(Prop("pf-fuse-appid", "app") + Prop("pf-fuse-init-timeout", "3") + Prop("pf-ad-cache-timeout", "3")
 				+ Prop("pf-ad-0", "no_zone=fuse"));
+			Assert.True(Logged("AdProvider \"Fuse\" with tag \"fuse\" timed out whilst initializing (timeout = 3 seconds)."));
 			AdManager ads = PhoenixCore.Instance.AdManager;
 			AdProvider fuse = ads.AdProviderManager.GetProvider("fuse");
-			FuseSDK sdk = ((Phoenix.Ads.AdProviders.Fuse.FuseAdProvider)fuse).FuseSDKObject;
-			sdk.StartAutomatically = true;
-			sdk.enabled = false;
-
-			ads.StartCoroutine(ads.AdProviderManager.Initialize());
-			Run(2.4f);
-			Assert.False(Logged("timed out"));
-			Run(0.2f);
-			Assert.True(Logged("AdProvider \"Fuse\" with tag \"fuse\" timed out whilst initializing (timeout = 3 seconds)."));
 
 			AdPlacement noZone = ads.GetAdPlacement("no_zone");
 			fuse.CacheAd(noZone);

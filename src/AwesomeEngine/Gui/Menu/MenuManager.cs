@@ -5,7 +5,7 @@ using AwesomeEngine.Core.Managers;
 namespace AwesomeEngine.Gui.Menu
 {
 	/// <summary>
-	/// Stacks the menus found under it: the top one is the one shown last.
+	/// Stacks the menus found under it: only the top one, the one shown last, is active.
 	/// </summary>
 	public class MenuManager : Manager<MenuManager>
 	{
@@ -45,10 +45,18 @@ namespace AwesomeEngine.Gui.Menu
 			Menu menu = stack.Pop();
 			menu.gameObject.SetActive(false);
 			menu.OnUnstacked();
+			if (stack.Count > 0)
+			{
+				stack.Peek().gameObject.SetActive(true);
+			}
 		}
 
 		private void Stack(Menu menu)
 		{
+			if (stack.Count > 0)
+			{
+				stack.Peek().gameObject.SetActive(false);
+			}
 			menu.gameObject.SetActive(true);
 			stack.Push(menu);
 			menu.OnStacked();

@@ -20,8 +20,11 @@ namespace AwesomeEngine.Tools.Timing
 
 		public static void Update()
 		{
-			if (onFinished == null)
+			// A countdown whose callback belongs to a destroyed object (a game that was left) is
+			// dropped.
+			if (onFinished == null || onFinished.Target != null && onFinished.Target.Equals(null))
 			{
+				onFinished = null;
 				return;
 			}
 

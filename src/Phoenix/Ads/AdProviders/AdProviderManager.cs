@@ -79,7 +79,6 @@ namespace Phoenix.Ads.AdProviders
         {
             float totalTime = 0;
             bool isInitializing = true;
-            float timeout = adProvider.InitializationTimeout;
 
             // The handler only ends the wait; the result itself is read later from the provider's
             // InitializationResult.
@@ -115,6 +114,8 @@ namespace Phoenix.Ads.AdProviders
 
             adProvider.OnInitialized += initDel;
             adProvider.Initialize();
+            // Read after Initialize, which applies the provider's timeout setting.
+            float timeout = adProvider.InitializationTimeout;
             while (isInitializing)
             {
                 // Time is added before waiting, so the timeout triggers about half a second early.

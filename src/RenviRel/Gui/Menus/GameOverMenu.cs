@@ -64,10 +64,16 @@ namespace RenviRel.Gui.Menus {
 
 		private void OnRestartClicked (GuiComponent sender) {
 			AdManager.IsAdPending = true;
+			// The volume set to 0 in OnStacked is restored before the level loads.
+			AudioManager audio = AudioManager.Instance;
+			audio.Volume = audio.SoundEnabled ? 1 : 0;
 			AwesomeCore.Instance.RestartLevel ();
 		}
 
 		private void OnQuitClicked (GuiComponent sender) {
+			// The volume set to 0 in OnStacked is restored before the level loads.
+			AudioManager audio = AudioManager.Instance;
+			audio.Volume = audio.SoundEnabled ? 1 : 0;
 			AwesomeCore.Instance.LoadLevel ("MainMenu");
 		}
 

@@ -1,9 +1,11 @@
+using AwesomeEngine.Core.Managers;
 using UnityEngine;
 
 namespace AwesomeEngine.Gui.Hud.Components
 {
 	/// <summary>
-	/// Turns to point at its target every frame while one is set.
+	/// Turns every frame, while a target is set, to point from the main player to the target on
+	/// the ground plane.
 	/// </summary>
 	public class ObjectivePointer : MonoBehaviour
 	{
@@ -13,7 +15,9 @@ namespace AwesomeEngine.Gui.Hud.Components
 		{
 			if (target != null)
 			{
-				transform.rotation = Quaternion.LookRotation(target.position - transform.position);
+				Vector3 direction = target.position - Manager<WorldManager>.Instance.MainPlayer.GetTransform().position;
+				direction.y = 0;
+				transform.rotation = Quaternion.LookRotation(direction);
 			}
 		}
 	}

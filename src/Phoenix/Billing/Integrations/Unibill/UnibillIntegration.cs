@@ -216,6 +216,8 @@ namespace Phoenix.Billing.Integrations.Unibill
 				unibillUtil.transform.parent = transform;
 			}
 
+			IsInitialized = state != UnibillState.FAILED;
+
 			// Any other state fires no initialized event.
 			switch (state)
 			{

@@ -210,6 +210,7 @@ namespace RenviRel.Gui.Hud.Parts {
 				return;
 			
 			textSpeedKmh.text = Mathf.RoundToInt (car.GetSpeedKmh()) + " km/h";
+			textSpeedMph.text = Mathf.RoundToInt (car.GetSpeedMph()) + " mph";
 
 			// Positive gears show their number, 0 shows "N", negative shows "R". Neutral is tinted
 			// green.
