@@ -106,6 +106,16 @@ namespace Game.Tests
 			ad.Show();
 			Assert.True(Logged("Fuse: showing ad for zone \"zone-earn-coins\".", mark));
 			Assert.False(ad.GetCurrentAdProvider().IsAdCached(PhoenixCore.Instance.AdManager.GetAdPlacement("earn_coins")));
+
+			// Shown while a plain cache poll runs: that poll shows it once the ad is there again.
+			ad.Cache();
+			EngineHost.PressGui("FUSE Show");
+			Run(0.05f);
+			mark = Mark();
+			ad.Show();
+			EngineHost.PressGui("FUSE Preload");
+			Run(1.1f);
+			Assert.True(Logged("Fuse: showing ad for zone \"zone-earn-coins\".", mark));
 		}
 
 		[Fact]

@@ -19,6 +19,12 @@ namespace Phoenix.Ads.AdProviders
         /// </summary>
         protected HashSet<AdPlacement> adsBeingCached = new HashSet<AdPlacement>(); 
 
+        /// <summary>
+        /// Placements asked to show while a poll without auto-show was already running; that poll
+        /// shows them once cached.
+        /// </summary>
+        private HashSet<AdPlacement> adsToShowAfterCache = new HashSet<AdPlacement>();
+
         public event Action<InitializationResult> OnInitialized;
 
         public event Action<AdPlacement> OnAdCached, OnAdCacheFailed;
@@ -107,6 +113,10 @@ namespace Phoenix.Ads.AdProviders
         {
             if (IsAdBeingCached(adPlacement))
             {
+                if (showAfterCache)
+                {
+                    adsToShowAfterCache.Add(adPlacement);
+                }
                 Debug.Log("Ignoring CacheAd for AdPlacement \"" + adPlacement.ID + "\" because it's already being cached.");
                 return;
             }
@@ -148,7 +158,7 @@ namespace Phoenix.Ads.AdProviders
                 {
                     isCaching = false;
                     adsBeingCached.Remove(adPlacement);
-                    OnCached(adPlacement, autoShow);
+                    OnCached(adPlacement, adsToShowAfterCache.Remove(adPlacement) || autoShow);
                 }
                 else
                 {
@@ -159,6 +169,7 @@ namespace Phoenix.Ads.AdProviders
                     if (!isCaching)
                     {
                         adsBeingCached.Remove(adPlacement);
+                        adsToShowAfterCache.Remove(adPlacement);
                         OnCacheFailed(adPlacement);
                     }
                 }
