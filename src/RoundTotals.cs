@@ -70,6 +70,10 @@ public class RoundTotals : MonoBehaviour
 
     private void InitLabels(int rounds)
     {
+        for (int i = 0; _rounds != null && i < _rounds.Length; ++i)
+        {
+            Destroy(_rounds[i].gameObject);
+        }
         _rounds = new RoundScore[rounds];
 
         for (int i = 0; i < rounds; ++i)

@@ -102,12 +102,12 @@ namespace Game.Tests
 			totals.SetScores(new[] { 4, 5 }, 2);
 
 			totals.SetScores(new[] { 1, 2, 3 }, 1);
+			Run(0.05f);
 
 			RoundScore[] lines = totals.GetComponentsInChildren<RoundScore>(true);
-			Assert.Equal(5, lines.Length);
-			Assert.Equal(new[] { "Round 1: 1", "Round 2: 2", "Round 3: 3" }, lines.Skip(2).Select(l => l.GetComponent<TextMesh>().text));
-			Assert.Equal(new[] { true, false, false }, lines.Skip(2).Select(l => l.gameObject.activeSelf));
-			Assert.Equal(-2, lines[4].transform.position.y - totals.transform.position.y, 3);
+			Assert.Equal(new[] { "Round 1: 1", "Round 2: 2", "Round 3: 3" }, lines.Select(l => l.GetComponent<TextMesh>().text));
+			Assert.Equal(new[] { true, false, false }, lines.Select(l => l.gameObject.activeSelf));
+			Assert.Equal(-2, lines[2].transform.position.y - totals.transform.position.y, 3);
 		}
 
 		[Fact]
