@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.Globalization;
 using System.IO;
 using System.Linq;
 using System.Xml.Linq;
@@ -168,7 +169,7 @@ namespace Phoenix
 		public bool TryGetSetting(string settingKey, out float settingValue) {
 			string value;
 			if (TryGetSetting(settingKey, out value)) {
-				return float.TryParse(value, out settingValue);
+				return float.TryParse(value, NumberStyles.Float, CultureInfo.InvariantCulture, out settingValue);
 			}
 
 			settingValue = 0;
@@ -306,7 +307,7 @@ namespace Phoenix
 					return;
 				if (FloatSetter != null) {
 					float floatval;
-					if (float.TryParse(newValue, out floatval)) {
+					if (float.TryParse(newValue, NumberStyles.Float, CultureInfo.InvariantCulture, out floatval)) {
 						FloatSetter(floatval);
 					}
 				} else if (IntSetter != null) {

@@ -1,4 +1,5 @@
 using System.Collections.Generic;
+using System.Globalization;
 using System.IO;
 using System.Linq;
 using System.Text.Json;
@@ -64,13 +65,16 @@ namespace Game.Tests
 			Assert.False(settings.TryGetSetting("word", out float _));
 			Assert.False(settings.TryGetSetting("fraction", out int _));
 			Assert.False(settings.TryGetSetting("missing", out string _));
+			CultureInfo.CurrentCulture = new CultureInfo("de-DE");
 			Assert.True(settings.TryGetSetting("fraction", out float fraction));
 			Assert.Equal(1.5f, fraction);
 
 			float received = 0;
+			settings.Subscribe("fraction", (float value) => received = value);
+			Assert.Equal(1.5f, received);
 			settings.Subscribe("word", (float value) => received = value);
 			settings.NotifyVariableUpdated("word", "still not a number");
-			Assert.Equal(0, received);
+			Assert.Equal(1.5f, received);
 		}
 
 		[Fact]
