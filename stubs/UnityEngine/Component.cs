@@ -51,6 +51,11 @@ namespace UnityEngine
 		{
 			return EngineHost.StartCoroutine(this, routine);
 		}
+
+		public void StopCoroutine(Coroutine routine)
+		{
+			EngineHost.End(routine);
+		}
 	}
 
 	public sealed class Coroutine

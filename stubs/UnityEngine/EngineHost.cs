@@ -373,7 +373,7 @@ namespace UnityEngine
 			if (co.waitingOn is WaitForSeconds wait) co.resumeTime = Time.time + wait.seconds;
 		}
 
-		private static void End(Coroutine co)
+		internal static void End(Coroutine co)
 		{
 			co.done = true;
 			coroutines.Remove(co);

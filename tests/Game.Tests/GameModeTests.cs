@@ -205,6 +205,15 @@ namespace Game.Tests
 			Assert.InRange(Get<TextMesh>("Hud/FireFightingHud/TimeEarned").color.a, 0.1f, 0.9f);
 			Run(1);
 			Assert.Equal(0, Get<TextMesh>("Hud/FireFightingHud/TimeEarned").color.a);
+
+			// Shown again while it stays: the earlier showing no longer fades the new one out early.
+			hud.ShowTimeEarnedMessage(20);
+			Run(1);
+			hud.ShowTimeEarnedMessage(20);
+			Run(1.8f);
+			Assert.Equal(1, Get<TextMesh>("Hud/FireFightingHud/TimeEarned").color.a);
+			Run(1.5f);
+			Assert.Equal(0, Get<TextMesh>("Hud/FireFightingHud/TimeEarned").color.a);
 		}
 
 		[Fact]

@@ -1,4 +1,5 @@
 using System.Collections;
+using System.Collections.Generic;
 using AwesomeEngine.Gui.Hud.Components;
 using AwesomeEngine.Gui.Hud.Parts;
 using UnityEngine;
@@ -13,6 +14,8 @@ namespace RenviRel.Management.GameModes.FireFighting
 		public TextMesh textTimeEarned;
 		public TextMesh textHelpSpray;
 		public TextMesh textHelpFireExtinguished;
+
+		private Dictionary<TextMesh, Coroutine> messages = new Dictionary<TextMesh, Coroutine>();
 
 		public void ShowSprayHelpMessage()
 		{
@@ -32,8 +35,14 @@ namespace RenviRel.Management.GameModes.FireFighting
 
 		private void ShowMessage(TextMesh tm)
 		{
-			// Each message fades in over 0.3 s, stays for 2 s and fades out over 1 s.
-			StartCoroutine(UpdateMessage(tm, 0.3f, 2.0f, 1.0f));
+			// Each message fades in over 0.3 s, stays for 2 s and fades out over 1 s. Showing it
+			// again stops the earlier showing, so only one coroutine writes the text's alpha.
+			Coroutine running;
+			if (messages.TryGetValue(tm, out running))
+			{
+				StopCoroutine(running);
+			}
+			messages[tm] = StartCoroutine(UpdateMessage(tm, 0.3f, 2.0f, 1.0f));
 		}
 
 		private IEnumerator UpdateMessage(TextMesh tm, float fadeInTime, float stayTime, float fadeOutTime)
