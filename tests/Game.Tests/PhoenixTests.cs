@@ -268,7 +268,8 @@ namespace Game.Tests
 			FuseSDK.ServerGameConfiguration = null;
 			BootWith(Prop("pf-fuse-appid", "app") + Prop("pf-fuse-init-timeout", "3") + Prop("pf-ad-cache-timeout", "3")
 				+ Prop("pf-ad-0", "no_zone=fuse"));
-			Assert.True(Logged("AdProvider \"Fuse\" with tag \"fuse\" timed out whilst initializing (timeout = 3 seconds)."));
+			Assert.True(Logged("Changing the game configuration retrieval timeout from 5 to 2."));
+			Assert.True(Logged("AdProvider \"fuse\" initialized successfully. Message: Game configuration could not be loaded."));
 			AdManager ads = PhoenixCore.Instance.AdManager;
 			AdProvider fuse = ads.AdProviderManager.GetProvider("fuse");
 

@@ -118,15 +118,14 @@ namespace Phoenix.Ads.AdProviders
             float timeout = adProvider.InitializationTimeout;
             while (isInitializing)
             {
-                // Time is added before waiting, so the timeout triggers about half a second early.
-                // With a 10 s timeout the loop yields 19 times, about 9.5 s.
-                totalTime += 0.5f;
+                // Time is added after waiting, so with a 10 s timeout the loop yields 20 times, 10 s.
                 if (totalTime >= timeout)
                 {
                     Debug.LogWarning("AdProvider \"" + adProvider.name + "\" with tag \"" + adProvider.GetTag() + "\" timed out whilst initializing (timeout = " + timeout + " seconds).");
                     break;
                 }
                 yield return new WaitForSeconds(0.5f);
+                totalTime += 0.5f;
             }
             // Unsubscribing here means a late OnInitialized after a timeout is not logged, but the
             // provider still records the result and becomes usable.

@@ -50,6 +50,11 @@ namespace Phoenix.Ads.AdProviders.Fuse
             }
 
             LoadSettings();
+            if (FuseSDKObject == null)
+            {
+                FireInitializedEvent(InitializationResult.Failed);
+                return;
+            }
             // These handlers are added on every call, so calling Initialize twice doubles them.
             FuseSDK.SessionStartReceived += FuseOnSessionStartReceived;
             FuseSDK.SessionLoginError += FuseSessionLoginError;
@@ -102,8 +107,8 @@ namespace Phoenix.Ads.AdProviders.Fuse
             if (gameConfigurationRetrievalTimeout >= InitializationTimeout)
             {
                 // For example, with a retrieval timeout of 5 and an init timeout of 4, the value
-                // becomes clamp(4, 1, 4) = 4. It is at least 1 and at most the init timeout.
-                float clampedTimeout = Mathf.Clamp(gameConfigurationRetrievalTimeout - 1f, 1f, InitializationTimeout);
+                // becomes clamp(4, 1, 3) = 3. It is at least 1 and at most the init timeout less 1.
+                float clampedTimeout = Mathf.Clamp(gameConfigurationRetrievalTimeout - 1f, 1f, InitializationTimeout - 1f);
                 Debug.LogWarning("The game configuration retrieval timeout is longer than the Fuse initialization timeout. Changing the game configuration retrieval timeout from " + gameConfigurationRetrievalTimeout + " to " + clampedTimeout + ".");
                 gameConfigurationRetrievalTimeout = clampedTimeout;
             }
