@@ -107,7 +107,7 @@ namespace Phoenix.Ads.AdProviders.Fuse
             if (gameConfigurationRetrievalTimeout >= InitializationTimeout)
             {
                 // For example, with a retrieval timeout of 5 and an init timeout of 4, the value
-                // becomes clamp(4, 1, 3) = 3: at most a second below the init timeout, so this wait ends first.
+                // becomes clamp(4, 1, 3) = 3, so this wait ends before the init timeout.
                 float clampedTimeout = Mathf.Clamp(gameConfigurationRetrievalTimeout - 1f, 1f, InitializationTimeout - 1f);
                 Debug.LogWarning("The game configuration retrieval timeout is longer than the Fuse initialization timeout. Changing the game configuration retrieval timeout from " + gameConfigurationRetrievalTimeout + " to " + clampedTimeout + ".");
                 gameConfigurationRetrievalTimeout = clampedTimeout;
