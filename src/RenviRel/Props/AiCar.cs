@@ -47,8 +47,7 @@ namespace RenviRel.Props
 
 			// The steer input is proportional to the angle error, for example 15° with steerMax 30
 			// gives 0.5. It is capped at full lock.
-			float temp = (angle / MaxSteeringAngle) * dir;
-			SteerInput = Mathf.Clamp(temp, -1.0f, 1.0f);
+			SteerInput = Mathf.Clamp((angle / MaxSteeringAngle) * dir, -1.0f, 1.0f);
 		}
 
 		/// <summary>

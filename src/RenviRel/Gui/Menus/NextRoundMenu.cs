@@ -23,7 +23,7 @@ namespace RenviRel.Gui.Menus {
 			this.buttonPause.OnClicked += this.OnPauseClicked;
             // GameObject.Find sees only active objects, so the Totals panel must be active when
             // this Awake runs.
-            _totals = GameObject.Find("Gui/Totals").gameObject;
+            _totals = GameObject.Find("Gui/Totals");
 		}
 
 		void OnDestroy () {

@@ -70,12 +70,12 @@ namespace Phoenix.Billing.Integrations.Unibill
 			jsonFile.Add("iOSSKU", AppleStoreSKU);
 			jsonFile.Add("androidBillingPlatform", billingPlatform);
 			jsonFile.Add("GooglePlayPublicKey", GooglePlayPublicKey);
-			jsonFile.Add("useAmazonSandbox", UseAmazonSandbox ? true : false);
-			jsonFile.Add("UseWP8MockingFramework", UseWP8MockingFramework ? true : false);
+			jsonFile.Add("useAmazonSandbox", UseAmazonSandbox);
+			jsonFile.Add("UseWP8MockingFramework", UseWP8MockingFramework);
 			jsonFile.Add("useHostedConfig", false);
 			// Encoded as a JSON null because hosted config is turned off.
 			jsonFile.Add("hostedConfigUrl", null);
-			jsonFile.Add("UseWin8_1Sandbox", UseW8MockingFramework ? true : false);
+			jsonFile.Add("UseWin8_1Sandbox", UseW8MockingFramework);
 			jsonFile.Add("samsungAppsMode", "PRODUCTION");
 			jsonFile.Add("samsungAppsItemGroupId", string.Empty);
 			

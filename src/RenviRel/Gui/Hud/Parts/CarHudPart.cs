@@ -128,7 +128,7 @@ namespace RenviRel.Gui.Hud.Parts {
 				return;
 			
 			// Toggles only between Backward and Topdown. Any other camera type becomes Backward.
-			carManager.CarCameraType = carManager.CarCameraType == CarCameraType.Backward ? RenviRel.Management.Camera.CarCameraType.Topdown : RenviRel.Management.Camera.CarCameraType.Backward;
+			carManager.CarCameraType = carManager.CarCameraType == CarCameraType.Backward ? CarCameraType.Topdown : CarCameraType.Backward;
 		}
 
 		void Update() {

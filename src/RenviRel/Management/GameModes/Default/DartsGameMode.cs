@@ -100,7 +100,7 @@ namespace RenviRel.Management.GameModes.Default
 			_moreGamesButton.OnClicked += OnMoreGames;
 
 			_carHud = FindObjectOfType<CarHudPart>();
-			_launchButton = _carHud.LaunchButton.GetComponent<Button>();
+			_launchButton = _carHud.LaunchButton;
 			_launchButton.OnClicked += OnLaunch;
 
 		}
@@ -136,9 +136,9 @@ namespace RenviRel.Management.GameModes.Default
 
 				// The strike marker appears once the pin score passes 10 and is hidden again on
 				// entering READY.
-				if (_targets.GetScore() > 10 && !_strike.gameObject.activeInHierarchy)
+				if (_targets.GetScore() > 10 && !_strike.activeInHierarchy)
 				{
-					_strike.gameObject.SetActive(true);
+					_strike.SetActive(true);
 				}
 			}
 
@@ -192,9 +192,9 @@ namespace RenviRel.Management.GameModes.Default
 						_car.LaunchPassenger();
 						_car.GetComponent<Car>().enabled = false;
 						_carHud.gameObject.SetActive(false);
-						AudioSource.PlayClipAtPoint(LaunchSound, _car.gameObject.transform.position, 2.0f);
-						AudioSource.PlayClipAtPoint(FlySound, _car.gameObject.transform.position, 2.0f);
-						LookatJustin.Target = _car._passenger.gameObject;
+						AudioSource.PlayClipAtPoint(LaunchSound, _car.transform.position, 2.0f);
+						AudioSource.PlayClipAtPoint(FlySound, _car.transform.position, 2.0f);
+						LookatJustin.Target = _car._passenger;
 						// The round ends TimeOut seconds after launch, e.g. TimeOut 30 at level
 						// time 12.5 gives 42.5.
 						_timeToRetry = TimeOut + Time.timeSinceLevelLoad;
@@ -344,7 +344,7 @@ namespace RenviRel.Management.GameModes.Default
 				}
 				case DART_STATES.READY:
 				{
-					_strike.gameObject.SetActive(false);
+					_strike.SetActive(false);
 					_launch = false;
 					_launchTimer.Stop();
 					break;

@@ -25,7 +25,7 @@ namespace RenviRel.Management.GameModes.FireFighting
 			to.rotation = from.rotation;
 			Vector3 temp = to.position;
 			temp.y = from.position.y;
-			to.transform.position = temp;
+			to.position = temp;
 		}
 	}
 }

@@ -86,7 +86,7 @@ namespace RenviRel.Management.GameModes.FireFighting
 			// Nothing hit
 			if (hits.Length == 0)
 			{
-				Splash.gameObject.SetActive(false);
+				Splash.SetActive(false);
 				return;
 			}
 
@@ -118,7 +118,7 @@ namespace RenviRel.Management.GameModes.FireFighting
 			Quaternion waterRot = Quaternion.LookRotation(waterDir);
 			transform.rotation = waterRot;
 
-			if (!Splash.activeSelf) Splash.gameObject.SetActive(true);
+			if (!Splash.activeSelf) Splash.SetActive(true);
 
 			// Update splash effect position and rotation
 			Splash.transform.position = nearestHit.point;
