@@ -32,7 +32,7 @@ namespace RenviRel.Gui.Menus {
 		}
 
 		void OnEnable () {
-			this.UpdateInputButtons ();
+			this.ShowTotals ();
 		}
 
 		private void OnNextClicked (GuiComponent sender) {
@@ -53,7 +53,7 @@ namespace RenviRel.Gui.Menus {
             MenuManager.Instance.ActivatePauseMenu();
         }
 
-		private void UpdateInputButtons () {
+		private void ShowTotals () {
 
             _totals.SetActive (true);
 		}

@@ -131,22 +131,22 @@ namespace RenviRel.Gui.Menus
 
 		void OnInputSteeringWheelClicked (GuiComponent sender)
 		{
-			var car = HudManager.GetHudPart<CarHudPart>();
-			car.Setup = CarHudPart.ControllerSetup.WheelSlider;
+			var hud = HudManager.GetHudPart<CarHudPart>();
+			hud.Setup = CarHudPart.ControllerSetup.WheelSlider;
 			UpdateInputButtons();
 		}
 
 		void OnInputArrowsClicked (GuiComponent sender)
 		{
-			var car = HudManager.GetHudPart<CarHudPart>();
-			car.Setup = CarHudPart.ControllerSetup.ArrowPedals;
+			var hud = HudManager.GetHudPart<CarHudPart>();
+			hud.Setup = CarHudPart.ControllerSetup.ArrowPedals;
 			UpdateInputButtons();
 		}
 
 		void OnInputGyroscopeClicked (GuiComponent sender)
 		{
-			var car = HudManager.GetHudPart<CarHudPart>();
-			car.Setup = CarHudPart.ControllerSetup.GyroSliders;
+			var hud = HudManager.GetHudPart<CarHudPart>();
+			hud.Setup = CarHudPart.ControllerSetup.GyroSliders;
 			UpdateInputButtons();
 		}
 
@@ -156,19 +156,19 @@ namespace RenviRel.Gui.Menus
 		/// </summary>
 		void UpdateInputButtons ()
 		{
-			var car = HudManager.GetHudPart<CarHudPart>();
+			var hud = HudManager.GetHudPart<CarHudPart>();
 			// If there is no CarHudPart, the indicators keep whatever sprites they had.
-			if (car == null)
+			if (hud == null)
 				return;
 
 			if (indicatorSteeringWheel != null)
-				indicatorSteeringWheel.sprite = car.Setup == CarHudPart.ControllerSetup.WheelSlider ? spriteStatusEnabled : spriteStatusDisabled;
+				indicatorSteeringWheel.sprite = hud.Setup == CarHudPart.ControllerSetup.WheelSlider ? spriteStatusEnabled : spriteStatusDisabled;
 			
 			if (indicatorArrows != null)
-				indicatorArrows.sprite = car.Setup == CarHudPart.ControllerSetup.ArrowPedals ? spriteStatusEnabled : spriteStatusDisabled;
+				indicatorArrows.sprite = hud.Setup == CarHudPart.ControllerSetup.ArrowPedals ? spriteStatusEnabled : spriteStatusDisabled;
 			
 			if (indicatorGyroscope != null)
-				indicatorGyroscope.sprite = car.Setup == CarHudPart.ControllerSetup.GyroSliders ? spriteStatusEnabled : spriteStatusDisabled;
+				indicatorGyroscope.sprite = hud.Setup == CarHudPart.ControllerSetup.GyroSliders ? spriteStatusEnabled : spriteStatusDisabled;
 		}
 	}
 }
